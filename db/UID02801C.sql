@@ -1,0 +1,59 @@
+-- The line items of quotations (CQTMITM), the screen's grid query QID02801C, its captions and
+-- demo lines. Load after stubs/framework.sql.
+CREATE TABLE CQTMITM (
+  CQT_NO TEXT NOT NULL,
+  CQT_DMI TEXT NOT NULL,
+  MITEM_NAME01 TEXT,
+  MITEM_NAME02 TEXT,
+  MITEM_AMT NUMERIC,
+  ZADD_DATE DATETIME,
+  ZADD_USER TEXT,
+  ZCHG_DATE DATETIME,
+  ZCHG_USER TEXT,
+  ZSECURITY_CODE1 TEXT,
+  ZSECURITY_CODE2 TEXT,
+  ZSECURITY_CODE3 TEXT,
+  ZSECURITY_CODE4 TEXT,
+  ZSECURITY_CODE5 TEXT,
+  ZSECURITY_CODE6 TEXT,
+  ZSECURITY_RIGHT INTEGER,
+  PRIMARY KEY (CQT_DMI)
+);
+
+INSERT INTO ZZSQL VALUES ('QID02801C', 'SELECT CQTMITM.CQT_NO, CQTMITM.CQT_DMI, CQTMITM.MITEM_NAME01, CQTMITM.MITEM_NAME02, CQTMITM.MITEM_AMT FROM CQTMITM ORDER BY CQTMITM.CQT_DMI');
+
+INSERT INTO ZZCAPTION VALUES
+  ('UID02801C', 'lbl_ZZLOOKUP_ANY_COLUMN', 'Any column'),
+  ('UID02801C', 'lbl_CQT_NO', 'Quotation No.'),
+  ('UID02801C', 'lbl_CQT_DMI', 'Line No.'),
+  ('UID02801C', 'lbl_MITEM_NAME01', 'Item'),
+  ('UID02801C', 'lbl_MITEM_NAME02', 'Description'),
+  ('UID02801C', 'lbl_MITEM_AMT', 'Amount'),
+  ('UID02801C', 'lbl_USECURITY_CODE1', 'Security code 1'),
+  ('UID02801C', 'lbl_USECURITY_CODE2', 'Security code 2'),
+  ('UID02801C', 'lbl_USECURITY_CODE3', 'Security code 3'),
+  ('UID02801C', 'lbl_USECURITY_CODE4', 'Security code 4'),
+  ('UID02801C', 'lbl_USECURITY_CODE5', 'Security code 5'),
+  ('UID02801C', 'lbl_USECURITY_CODE6', 'Security code 6'),
+  ('UID02801C', 'lbl_USECURITY_RIGHT', 'Security right'),
+  ('UID02801C', 'lbl_USTAGE_CODE', 'Stage'),
+  ('UID02801C', 'lbl_UZADD_DATE', 'Added on'),
+  ('UID02801C', 'lbl_UZADD_USER', 'Added by'),
+  ('UID02801C', 'lbl_UZCHG_DATE', 'Changed on'),
+  ('UID02801C', 'lbl_UZCHG_USER', 'Changed by'),
+  ('UID02801C', 'lbl_UXDIR_CODE', 'Directory'),
+  ('UID02801C', 'lbl_XUID_CODE', 'Screen'),
+  ('UID02801C', 'lbl_CDF_NOTE', 'Note');
+
+-- Line numbers CQT_DMI come from ZZHDKEY, prefix UID02801C.
+WITH RECURSIVE n(i) AS (SELECT 1 UNION ALL SELECT i + 1 FROM n WHERE i < 17)
+INSERT INTO CQTMITM (CQT_NO, CQT_DMI, MITEM_NAME01, MITEM_NAME02, MITEM_AMT, ZADD_USER, ZSECURITY_CODE1, ZSECURITY_RIGHT)
+  SELECT 'Q001', printf('%06d', i), 'Item ' || i, 'Line ' || i || ' of Q001', i * 10, 'demo', 'HQ', 50 FROM n;
+INSERT INTO CQTMITM (CQT_NO, CQT_DMI, MITEM_NAME01, MITEM_NAME02, MITEM_AMT, ZADD_USER, ZSECURITY_CODE1, ZSECURITY_RIGHT) VALUES
+  ('Q002', '000018', 'Bolt', 'M8 x 40', 2.5, 'demo', 'HQ', 50),
+  ('Q002', '000019', 'Nut', 'M8', 0.8, 'demo', 'HQ', 50),
+  ('Q001', '000020', 'Branch item', 'Kept to security code BR', 99, 'branch', 'BR', 50);
+INSERT INTO ZZHDKEY VALUES ('UID02801C', 20);
+
+-- A new line starts with an amount of 1.
+INSERT INTO ZZDEFAULT VALUES ('UID02801C', 'MITEM_AMT', '1');
