@@ -387,6 +387,11 @@ namespace Ixlelin.Framework.UI
 		public Wxf Wxf = new Wxf();
 		public bool HasNextPage;
 
+		internal int Page
+		{
+			get { return Math.Max(1, VIEW_STATUS.getInteger("PAGE")); }
+		}
+
 		public void OnInit(HttpContext objHttpContext)
 		{
 			VIEW_STATUS["PAGE"] = objHttpContext.Request[Name + "_PAGE"] ?? "1";
@@ -406,7 +411,7 @@ namespace Ixlelin.Framework.UI
 		{
 			new ZZSQLStatement { Trans = Trans, oZZQLite = _QLite }.Process(USQL_CODE);
 			_QLite.Make();
-			int page = Math.Max(1, VIEW_STATUS.getInteger("PAGE"));
+			int page = Page;
 			QueryRows rows = new QueryRows(Trans) { CommandText = _QLite.SQLStatement, Top = page * PageSize + 1 };
 			rows.Open();
 			List<AttributeMapping> columns = _QLite.AttributeMappings;
@@ -546,7 +551,7 @@ namespace Ixlelin.Framework.UI
 
 		private void RenderGrid(HtmlTextWriter w)
 		{
-			int page = Math.Max(1, _Grid.VIEW_STATUS.getInteger("PAGE"));
+			int page = _Grid.Page;
 			Hidden(w, _Grid.Name + "_PAGE", page.ToString());
 			w.Write("<table id=\"{0}\">\n<tr><th></th>", Encode(_Grid.Name));
 			foreach (string column in _Grid.Wxf.Columns) w.Write("<th>{0}</th>", HttpUtility.HtmlEncode(column));
