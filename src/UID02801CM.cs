@@ -154,7 +154,7 @@ namespace Ixlelin.UserPanel
 			// exec the data source
 			QueryRows oQueryRows = new QueryRows(base.Trans);
 			oQueryRows.CommandText = oZZQLite.SQLStatement;
-			oQueryRows.Top = 10;
+			oQueryRows.Top = oZZSQLStatement.Restrict;
 			oQueryRows.Open();
 
 			// result data

@@ -78,7 +78,7 @@ namespace Ixlelin.UserPanel
 					// With no option chosen, the lookup matches on the item key CQT_DMI.
 					_XEventArgs.Data["LOOKUP_COLUMN_NAME"] = "CQT_DMI";
 					_UID02801CV.ZZPanels["UID02801C","lookup"]     =_UID02801CV.ZZLookup;
-					_UID02801CV.ZZPanels["UID02801C","column"]     =_UID02801CV.ZZLookup;
+					_UID02801CV.ZZPanels["UID02801C","column"]     =_UID02801CV.ZZWebOption;
 				}
 			}
 			else if (cDefined_Code=="PICKUP")

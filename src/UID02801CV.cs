@@ -182,7 +182,7 @@ namespace Ixlelin.UserPanel
             {
                 _WebOption.Add("ZZLOOKUP_ANY_COLUMN", _Captions.Caption(UID_CODE, "lbl_ZZLOOKUP_ANY_COLUMN"));
                 _WebOption.STATUS_CODE = "HIDDEN";
-                _WebOption.VIEW_STAGEU_CODE = "HIDDEN";
+                _WebOption.VIEW_STATUS_CODE = "HIDDEN";
             }
             _WebOption.Add("CQTMITM.CQT_NO", _Captions.Caption(UID_CODE, "lbl_CQT_NO"));
             _WebOption.Add("CQTMITM.CQT_DMI", _Captions.Caption(UID_CODE, "lbl_CQT_DMI"));

@@ -107,6 +107,10 @@ public class ModelTests : Screen
 		Assert.Equal(new UID02801CE { CQT_DMI = "000001" }.PK_DATA, result.Wxf.Rows[0].PK_DATA);
 		Assert.Equal(new[] { "CQT_NO", "CQT_DMI", "MITEM_NAME01", "MITEM_NAME02", "MITEM_AMT" }, result.Wxf.Columns);
 
+		args.Top = 15;
+		args.Data.Clear();
+		Assert.Equal(16, model.Search(args, new UID02801CE()).Wxf.Rows.Count);
+
 		model.ZZLOGON_ID = "nobody";
 		Assert.Equal("NotAccessRight", model.Search(args, new UID02801CE()).Exceptions[0].Logistic);
 	}
